@@ -115,6 +115,7 @@ namespace UnityEngine
 			Time.time = Time.deltaTime = 0f;
 			Time.timeScale = 1f;
 			Time.frameCount = 0;
+			Random.seed = 0;
 			Input.Clear();
 			PlayerPrefs.DeleteAll();
 			Application.isQuitRequested = false;

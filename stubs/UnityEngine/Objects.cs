@@ -22,6 +22,13 @@ namespace UnityEngine
 			return copy;
 		}
 
+		/// <summary>The active objects of the scene, or their components, of that type.</summary>
+		public static Object[] FindObjectsOfType(Type type)
+		{
+			GameObject[] active = Scene.objects.Where(g => g.activeInHierarchy).ToArray();
+			return type == typeof(GameObject) ? active : active.SelectMany(g => g.components).Where(type.IsInstanceOfType).ToArray();
+		}
+
 		public static void Destroy(Object obj)
 		{
 			GameObject g = obj as GameObject;
