@@ -77,6 +77,11 @@ public class Play
 		return Callout();
 	}
 
+	public static int Count(string prefix)
+	{
+		return Object.FindObjectsOfType(typeof(GameObject)).Count(g => g.name.StartsWith(prefix));
+	}
+
 	public GilliPlayer Player { get { return GameObject.Find("Player").GetComponent<GilliPlayer>(); } }
 
 	public Camera Camera { get { return GameObject.Find("Main Camera").camera; } }

@@ -73,7 +73,7 @@ namespace UnityEngine
 		public Rect rect;
 		public string text;
 
-		public override string ToString() { return kind + " " + rect + " " + text; }
+		public override string ToString() { return kind + " " + rect + " " + text.Replace("\r\n", " "); }
 	}
 
 	public static class GUI
