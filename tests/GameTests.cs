@@ -181,9 +181,7 @@ public class GameTests
 	[Fact]
 	public void ReachingTheTargetOpensTheNextLevelAndTheWinIsSavedOnce()
 	{
-		int target = Settings.levelTargetScores[0];
-		Settings.levelTargetScores[0] = 100;
-		try
+		Play.WithTarget(0, 100, () =>
 		{
 			Play play = Play.Game();
 			Assert.False(play.Shows("ButtonNextLevel"));
@@ -203,49 +201,33 @@ public class GameTests
 			Assert.Equal("2", play.Hud("Lv."));
 			Assert.Equal("0", play.Hud("SCORE"));
 			Assert.Equal(distance, Settings.getLocalPushScore());
-		}
-		finally
-		{
-			Settings.levelTargetScores[0] = target;
-		}
+		});
 	}
 
 	[Fact]
 	public void ALoggedInWinGoesToTheLeaderBoard()
 	{
-		int target = Settings.levelTargetScores[0];
-		Settings.levelTargetScores[0] = 100;
-		try
+		Play.WithTarget(0, 100, () =>
 		{
 			Play play = new Play("click FacebookIcon", "click ButtonYes").Start(1);
 			string distance = play.Strike();
 			play.Run("wait 2.5", "click ButtonNextLevel", "click ButtonYes", "wait 0.5");
 			Assert.Equal(distance, LeaderBoardServer.Scores(null)[0][3].ToString());
 			Assert.Equal(string.Empty, Settings.getLocalPushScore());
-		}
-		finally
-		{
-			Settings.levelTargetScores[0] = target;
-		}
+		});
 	}
 
 	[Fact]
 	public void TheLastLevelHasNoNextLevelButton()
 	{
-		int target = Settings.levelTargetScores[9];
-		Settings.levelTargetScores[9] = 0;
-		try
+		Play.WithTarget(9, 0, () =>
 		{
 			Play play = new Play();
 			Settings.setManifest(new System.Collections.Generic.Dictionary<string, object> { { "level", 8 } });
 			play.Start(10);
 			Assert.Equal("WON", play.Hud("TARGET"));
 			Assert.False(play.Shows("ButtonNextLevel"));
-		}
-		finally
-		{
-			Settings.levelTargetScores[9] = target;
-		}
+		});
 	}
 
 	[Fact]

@@ -77,6 +77,21 @@ public class Play
 		return Callout();
 	}
 
+	/// <summary>Runs the action with the level's target score changed, then puts the target back.</summary>
+	public static void WithTarget(int level, int score, System.Action action)
+	{
+		int target = Settings.levelTargetScores[level];
+		Settings.levelTargetScores[level] = score;
+		try
+		{
+			action();
+		}
+		finally
+		{
+			Settings.levelTargetScores[level] = target;
+		}
+	}
+
 	public static int Count(string prefix)
 	{
 		return Object.FindObjectsOfType(typeof(GameObject)).Count(g => g.name.StartsWith(prefix));
