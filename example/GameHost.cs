@@ -131,9 +131,9 @@ public class GameHost
 		Frames(2);
 	}
 
-	static Touch Finger(int id, Vector2 position, Vector2 delta, TouchPhase phase)
+	static Touch Finger(Vector2 position, Vector2 delta, TouchPhase phase)
 	{
-		return new Touch { fingerId = id, position = position, deltaPosition = delta, deltaTime = Engine.FrameTime, phase = phase };
+		return new Touch { position = position, deltaPosition = delta, deltaTime = Engine.FrameTime, phase = phase };
 	}
 
 	const int moveFrames = 5;
@@ -142,11 +142,11 @@ public class GameHost
 	void Drag(Vector2 start, Vector2 vector)
 	{
 		Vector2 step = vector / moveFrames;
-		Input.SetTouches(Finger(0, start, new Vector2(0f, 0f), TouchPhase.Began));
+		Input.SetTouches(Finger(start, new Vector2(0f, 0f), TouchPhase.Began));
 		Frames(1);
 		for(int i = 1; i <= moveFrames; i++)
 		{
-			Input.SetTouches(Finger(0, start + step * i, step, i < moveFrames ? TouchPhase.Moved : TouchPhase.Ended));
+			Input.SetTouches(Finger(start + step * i, step, i < moveFrames ? TouchPhase.Moved : TouchPhase.Ended));
 			Frames(1);
 		}
 	}
@@ -160,8 +160,8 @@ public class GameHost
 			float spread = half * (1f + (factor - 1f) * i / moveFrames);
 			TouchPhase phase = i == 0 ? TouchPhase.Began : (i < moveFrames ? TouchPhase.Moved : TouchPhase.Ended);
 			Input.SetTouches(
-				Finger(0, centre - new Vector2(spread, 0f), new Vector2(0f, 0f), phase),
-				Finger(1, centre + new Vector2(spread, 0f), new Vector2(0f, 0f), phase));
+				Finger(centre - new Vector2(spread, 0f), new Vector2(0f, 0f), phase),
+				Finger(centre + new Vector2(spread, 0f), new Vector2(0f, 0f), phase));
 			Frames(1);
 		}
 	}

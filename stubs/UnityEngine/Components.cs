@@ -11,8 +11,6 @@ namespace UnityEngine
 		public int renderQueue = 2000;
 		readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
 
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-
 		public Color GetColor(string propertyName)
 		{
 			Color c;
@@ -121,13 +119,11 @@ namespace UnityEngine
 	public class Collision
 	{
 		public Collider collider;
-		public GameObject gameObject { get { return collider.gameObject; } }
 	}
 
 	/// <summary>Orthographic: rays leave the screen point along the camera's forward axis.</summary>
 	public class Camera : Behaviour
 	{
-		public bool orthographic = true;
 		public float orthographicSize = 5f;
 		public float farClipPlane = 1000f;
 

@@ -208,14 +208,13 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
 		public Vector2 deltaPosition;
 		public float deltaTime;
 		public TouchPhase phase;
 	}
 
-	public enum KeyCode { None, Escape, Return, Space }
+	public enum KeyCode { None, Escape }
 
 	/// <summary>The host sets the touches and keys of the next frame; they are cleared after it.</summary>
 	public static class Input
@@ -244,7 +243,6 @@ namespace UnityEngine
 		static readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
 		public static bool HasKey(string key) { return values.ContainsKey(key); }
-		public static void DeleteKey(string key) { values.Remove(key); }
 		public static void DeleteAll() { values.Clear(); }
 
 		public static int GetInt(string key) { return Get(key, 0); }
@@ -285,7 +283,6 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static void Log(object message) { Console.Error.WriteLine(message); }
 		public static void LogException(Exception e) { Console.Error.WriteLine(e); }
 	}
 }

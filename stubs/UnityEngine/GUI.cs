@@ -7,7 +7,7 @@ namespace UnityEngine
 {
 	public enum TextAnchor { UpperLeft, MiddleLeft, MiddleCenter, MiddleRight }
 
-	public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
+	public enum ScaleMode { StretchToFill, ScaleToFit }
 
 	public class GUIStyleState
 	{

@@ -37,10 +37,6 @@ namespace UnityEngine
 				g.transform.parent = null;
 				g.RemoveFromScene();
 			}
-			else if(obj is Component)
-			{
-				((Component)obj).gameObject.components.Remove((Component)obj);
-			}
 		}
 	}
 
@@ -52,8 +48,6 @@ namespace UnityEngine
 
 		public string tag = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name)
 		{
 			this.name = name;
@@ -63,7 +57,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return (Transform)components[0]; } }
-		public GameObject gameObject { get { return this; } }
 
 		public bool activeSelf { get { return active; } }
 		public bool activeInHierarchy
@@ -191,7 +184,6 @@ namespace UnityEngine
 		public AudioSource audio { get { return gameObject.audio; } }
 
 		public T GetComponent<T>() where T : class { return gameObject.GetComponent<T>(); }
-		public T[] GetComponents<T>() where T : class { return gameObject.GetComponents<T>(); }
 
 		internal bool awoken, started;
 
