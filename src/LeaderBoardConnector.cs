@@ -24,7 +24,6 @@ public static class LeaderBoardConnector {
 	private static Rect rectPopupGroup, rectPopupBox, rectPopupContent, rectPopupButton_1_1, rectPopupButton_1_2;
 
 	public static void Init() {
-		taskQueue.Clear();
 		queueLoadLeaderBoards();
 	}
 
