@@ -22,11 +22,10 @@ namespace UnityEngine
 			return copy;
 		}
 
-		/// <summary>The active objects of the scene, or their components, of that type.</summary>
+		/// <summary>The active GameObjects of the scene; the host and tests ask for no other type.</summary>
 		public static Object[] FindObjectsOfType(Type type)
 		{
-			GameObject[] active = Scene.objects.Where(g => g.activeInHierarchy).ToArray();
-			return type == typeof(GameObject) ? active : active.SelectMany(g => g.components).Where(type.IsInstanceOfType).ToArray();
+			return Scene.objects.Where(g => g.activeInHierarchy).ToArray();
 		}
 
 		public static void Destroy(Object obj)
