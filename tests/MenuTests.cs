@@ -96,6 +96,7 @@ public class MenuTests
 		}
 		play.Run("click FacebookIcon", "click ButtonYes", "click LEADERBOARD");
 		List<string> texts = GUI.lastFrame.Select(i => i.text).ToList();
+		Assert.DoesNotContain(null, texts);
 		int row = texts.IndexOf("Rival0");
 		Assert.Equal(new[] { "1", "Rival0", "9000" }, new[] { texts[row - 2], texts[row], texts[row + 1] });
 		Assert.Equal(1, ((Texture2D)LeaderBoardConnector.GlobalLeaderBoardResult[0][5]).width);

@@ -7,7 +7,7 @@ namespace UnityEngine
 {
 	public class Object
 	{
-		public string name { get; set; }
+		public string name { get; set; } = string.Empty;
 
 		/// <summary>A deep copy of a GameObject, its children and components, added to the scene.</summary>
 		public static Object Instantiate(Object original)
