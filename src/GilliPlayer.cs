@@ -479,9 +479,9 @@ public class GilliPlayer : MonoBehaviour
 		if(!isSceneChangeTriggered)
 		{
 			// While the game is still on, the HUD and the pause, home and next-level dialogs are
-			// drawn. When lives or hits run out, or the next-level jump is confirmed, the result
-			// popup is drawn instead.
-			if(livesRemaining > 0 && hitsRemaining > 0 && !isGotoNextLevel)
+			// drawn. When lives run out, hits run out and the last strike is over, or the
+			// next-level jump is confirmed, the result popup is drawn instead.
+			if(livesRemaining > 0 && (hitsRemaining > 0 || state != GilliState.Ready) && !isGotoNextLevel)
 			{
 				GUI.BeginGroup(rectStrikeBar);
 				GUI.Box(new Rect(0,0,rectStrikeBar.width, rectStrikeBar.height), string.Empty, hitBarBGStyle);
