@@ -11,7 +11,7 @@ public class Strike : MonoBehaviour {
 		// The pigeon area is matched by name and checked before any tag.
 		if(other.gameObject.name == "PegionArea") {
 			playerControl.FlyPegions();
-		} else if(Tag != "Ground" && Tag != "Untagged" && Tag != "CatchArea") {
+		} else if(Tag != "Ground" && Tag != "Untagged" && Tag != "CatchArea" && Tag != "OutOnTouch") {
 			playerControl.isStopGillyFlySound = true;
 			rigidbody.velocity=Vector3.zero;
 			rigidbody.angularVelocity=Vector3.zero;

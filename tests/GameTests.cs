@@ -73,6 +73,10 @@ public class GameTests
 		Assert.Equal("Out!", play.Strike("100 0"));
 		play.Run("wait 2.5");
 		Assert.Equal(4, play.HudNumber("LIFE"));
+
+		play = Play.Game();
+		GameObject.Find("Wall").collider.isTrigger = true;
+		Assert.Equal("Out!", play.Strike("100 0"));
 	}
 
 	[Fact]
@@ -169,13 +173,18 @@ public class GameTests
 	}
 
 	[Fact]
-	public void RunningOutOfHitsEndsTheGame()
+	public void RunningOutOfHitsEndsTheGameOnceTheLastStrikeIsScored()
 	{
-		Play play = Play.Game();
-		Settings.setIsFirstRun(false);
-		play.Player.hitsRemaining = 1;
-		play.Run("tap Base", "wait 4");
-		Assert.True(play.Shows("YOU LOSE"));
+		Play.WithTarget(0, 100, () =>
+		{
+			Play play = Play.Game();
+			play.Player.hitsRemaining = 1;
+			string distance = play.Strike();
+			Assert.Equal("0", play.Hud("HITS"));
+			play.Run("wait 4");
+			Assert.True(play.Shows("YOU WIN"));
+			Assert.Equal(distance, Settings.getLocalPushScore());
+		});
 	}
 
 	[Fact]
