@@ -129,7 +129,7 @@ public class Main : MonoBehaviour
 		musicVolume = 0.8f, 
 		soundVolume = 0.8f;
 
-	MenuView menuView;
+	MenuView menuView, menuViewAtFrameStart;
 	
 	float 
 		openingMusicInitVolume;
@@ -398,8 +398,9 @@ public class Main : MonoBehaviour
 					GUI.EndGroup();
 
                     // Escape (the Android back key) on the main menu opens the quit confirmation
-                    // and does not quit directly.
-                    if (Input.GetKeyDown(KeyCode.Escape))
+                    // and does not quit directly. A key that closed another page earlier in this
+                    // frame does not count, as OnGUI runs more than once a frame.
+                    if (Input.GetKeyDown(KeyCode.Escape) && menuViewAtFrameStart == MenuView.MainMenu)
                     {
 						menuView = MenuView.QuitConfirm;
                     }
@@ -752,6 +753,7 @@ public class Main : MonoBehaviour
      */
     void Update()
     {
+        menuViewAtFrameStart = menuView;
         if(Input.touchCount == 1)
         {
             Touch t1 = Input.touches[0];
