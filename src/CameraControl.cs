@@ -116,6 +116,7 @@ public class CameraControl : MonoBehaviour {
 						initialTouchPosition = touch0.position;
 						initialCameraPosition = transform.position;
 						drag = true;
+						reInit = false;
 					}
 					else
 					{
@@ -145,6 +146,7 @@ public class CameraControl : MonoBehaviour {
 					initialOrthographicSize = camera.orthographicSize;
 					initialMidPointScreen = (Vector3)(touch0.position + touch1.position)/2;
 					zoom = true;
+					reInit = false;
 				}
 				else
 				{
@@ -215,7 +217,6 @@ public class CameraControl : MonoBehaviour {
 
 
 
-		reInit = false;
 		// Casts rays through the lower-left and top-right screen corners onto panArea to find how
 		// much ground is visible.
 		Ray r1 = camera.ScreenPointToRay(LLPoint);
