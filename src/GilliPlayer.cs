@@ -1347,6 +1347,7 @@ public class GilliPlayer : MonoBehaviour
 		
 		isGotoNextLevel = false;
 		isGotoNextLevelScreen = false;
+		isShowGotoMenu = false;
 		isStopGillyFlySound = false;
 		isShortScoreDisplayed = false;
 		
