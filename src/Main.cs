@@ -208,7 +208,7 @@ public class Main : MonoBehaviour
 		rectSettingItem2_1 = new Rect(rectSettingItem2.x + (altP), rectSettingItem2.y, rectSettingItem2.width / 3, rectSettingItem2.height);
 		rectSettingItem2_2 = new Rect(rectSettingItem2_1.x + rectSettingItem2_1.width, rectSettingItem2.y + (rectSettingItem2.height - sliderHeight) / 2 - 2, rectSettingItem2.width - (altP) * 2 - rectSettingItem2_1.width, sliderHeight);
 		rectSettingItem3_1 = new Rect(rectSettingItem3.x + (altP), rectSettingItem3.y, rectSettingItem2_1.width, rectSettingItem3.height);
-		rectSettingItem3_2 = new Rect(rectSettingItem3_1.x + rectSettingItem3_1.width, rectSettingItem3.height+rectSettingItem2_2.y, rectSettingItem2_2.width, rectSettingItem2_2.height);
+		rectSettingItem3_2 = new Rect(rectSettingItem3_1.x + rectSettingItem3_1.width, rectSettingItem3.height+hSlider+rectSettingItem2_2.y, rectSettingItem2_2.width, rectSettingItem2_2.height);
 
 		//Difficuty items in settings page
 		rectDiffItem1 = new Rect((rectMainMenuBox.width - w) / 2, p * 1.5f, w, h);
@@ -816,8 +816,9 @@ public class Main : MonoBehaviour
     private bool IsScrollViewTouched(Vector2 touchPos)
     {
         // Touch positions count y from the bottom of the screen, while GUI rects count it from the
-        // top, so y is flipped before the hit test.
-        Vector2 pos = new Vector2(touchPos.x, Screen.height - touchPos.y);
+        // top, so y is flipped before the hit test. The scroll rect lies inside the leaderboard
+        // group, so the point is made relative to that group too.
+        Vector2 pos = new Vector2(touchPos.x - rectLeaderBoardGroup.x, Screen.height - touchPos.y - rectLeaderBoardGroup.y);
         return scrollViewRect.Contains(pos);
     }
 
