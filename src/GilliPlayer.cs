@@ -216,10 +216,9 @@ public class GilliPlayer : MonoBehaviour
 		
 		padding = guiHelper.value(padding);
 		
-		// Despite the name, maxDim is the smaller screen side, so the strike bar scales with the
-		// short edge.
-		float maxDim = Mathf.Min(guiHelper.ScreenWidth,guiHelper.ScreenHeight);
-		float strikeBarHeight = maxDim * buttonSize;
+		// The strike bar scales with the short edge.
+		float minDim = Mathf.Min(guiHelper.ScreenWidth,guiHelper.ScreenHeight);
+		float strikeBarHeight = minDim * buttonSize;
 		float strikeBarWidth = strikeBarHeight * 0.25f;
 		float strikeBarTopPadding = strikeBarWidth + padding + guiHelper.value(100);
 		rectStrikeBar = new Rect(guiHelper.ScreenWidth - strikeBarWidth - padding,
@@ -932,12 +931,12 @@ public class GilliPlayer : MonoBehaviour
 			
 			if(gilliHitState == GilliHitState.Catch && possibleCatcher != null && !isCatched)
 			{
-				GameObject anim1 = possibleCatcher.transform.GetChild(1).gameObject;
+				GameObject catchAnim = possibleCatcher.transform.GetChild(1).gameObject;
 				
-				GAFMovieClip clip1 = anim1.GetComponent<GAFMovieClip>();
+				GAFMovieClip catchClip = catchAnim.GetComponent<GAFMovieClip>();
 				
-				if(!clip1.isPlaying())
-					clip1.gotoAndPlay(0);
+				if(!catchClip.isPlaying())
+					catchClip.gotoAndPlay(0);
 				isCatched = true;
 			}
 			
@@ -1107,21 +1106,21 @@ public class GilliPlayer : MonoBehaviour
 	{
 		foreach(GameObject obj in opponentPlayers)
 		{
-			GameObject anim1 = obj.transform.GetChild(0).gameObject;
-			GameObject anim2 = obj.transform.GetChild(1).gameObject;
+			GameObject idleAnim = obj.transform.GetChild(0).gameObject;
+			GameObject catchAnim = obj.transform.GetChild(1).gameObject;
 			
-			GAFMovieClip clip1 = anim1.GetComponent<GAFMovieClip>();
-			GAFMovieClip clip2 = anim2.GetComponent<GAFMovieClip>();
+			GAFMovieClip idleClip = idleAnim.GetComponent<GAFMovieClip>();
+			GAFMovieClip catchClip = catchAnim.GetComponent<GAFMovieClip>();
 			
-			if(clip1 != null)
+			if(idleClip != null)
 			{
 				if(state == "allstop")
 				{
-					clip2.enabled = false;
-					clip1.enabled = true;
+					catchClip.enabled = false;
+					idleClip.enabled = true;
 					
-					clip2.gotoAndStop(0);
-					clip1.gotoAndPlay(0);
+					catchClip.gotoAndStop(0);
+					idleClip.gotoAndPlay(0);
 				}
 			}
 		}
@@ -1177,12 +1176,12 @@ public class GilliPlayer : MonoBehaviour
 			// landing height, so vertical offset is ignored.
 			foreach(GameObject obj in opponentPlayers)
 			{
-				GameObject col = obj.transform.GetChild(2).gameObject;
+				GameObject catchArea = obj.transform.GetChild(2).gameObject;
 				
-				Vector3 playerPos = col.transform.position;
+				Vector3 playerPos = catchArea.transform.position;
 				playerPos.y = _castedPoint.y;
 				
-				if(Vector3.Distance(playerPos,_castedPoint) < col.transform.lossyScale.x)
+				if(Vector3.Distance(playerPos,_castedPoint) < catchArea.transform.lossyScale.x)
 				{
 					possibleCatcher = obj;
 					break;
@@ -1274,16 +1273,16 @@ public class GilliPlayer : MonoBehaviour
 	{
 		if(possibleCatcher != null)
 		{
-			GameObject anim1 = possibleCatcher.transform.GetChild(0).gameObject;
-			GameObject anim2 = possibleCatcher.transform.GetChild(1).gameObject;
+			GameObject idleAnim = possibleCatcher.transform.GetChild(0).gameObject;
+			GameObject catchAnim = possibleCatcher.transform.GetChild(1).gameObject;
 			
-			GAFMovieClip clip1 = anim1.GetComponent<GAFMovieClip>();
-			GAFMovieClip clip2 = anim2.GetComponent<GAFMovieClip>();
+			GAFMovieClip idleClip = idleAnim.GetComponent<GAFMovieClip>();
+			GAFMovieClip catchClip = catchAnim.GetComponent<GAFMovieClip>();
 			
-			clip2.enabled = true;
-			clip1.enabled = false;
+			catchClip.enabled = true;
+			idleClip.enabled = false;
 			
-			clip2.gotoAndPlay(0);
+			catchClip.gotoAndPlay(0);
 			
 			_catchTime = Time.time;
 			
