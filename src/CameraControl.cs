@@ -144,7 +144,7 @@ public class CameraControl : MonoBehaviour {
 					initialTouch1Position = touch1.position;
 					initialCameraPosition = transform.position;
 					initialOrthographicSize = camera.orthographicSize;
-					initialMidPointScreen = (Vector3)(touch0.position + touch1.position)/2;
+					initialMidPointScreen = (touch0.position + touch1.position)/2;
 					zoom = true;
 					reInit = false;
 				}

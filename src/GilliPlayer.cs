@@ -241,7 +241,7 @@ public class GilliPlayer : MonoBehaviour
 		
 		uiWoodLabelStyle.normal.background = ButtonTexture as Texture2D;
 		uiPlainLabelStyle.fontSize = uiBlackLabelStyle.fontSize = guiHelper.value(30);
-		if ((float)Screen.width / (float)Screen.height >= (1.2f))
+		if ((float)Screen.width / Screen.height >= (1.2f))
 			uiPlainLabelStyle.fontSize = uiBlackLabelStyle.fontSize = guiHelper.value(26);
 		uiBigPlainLabelStyle.fontSize = guiHelper.value(58);
 		uiBlackLabelStyle.normal.background = BlackLabelBg as Texture2D;
@@ -258,7 +258,7 @@ public class GilliPlayer : MonoBehaviour
 		float itemPad = heightPad * 0.3f;
 		float sidePad = guiHelper.value(20);
 		
-		rectFull = new Rect(0f,0f,(float)guiHelper.ScreenWidth,(float)guiHelper.ScreenHeight);
+		rectFull = new Rect(0f,0f,guiHelper.ScreenWidth,guiHelper.ScreenHeight);
 		rectPopupBox = new Rect(0f,btnY,rectPopupGroup.width,rectPopupGroup.height - btnY);
 		rectResultClose = new Rect(rectPopupGroup.x+rectPopupGroup.width - btnHomeSize * 0.7f,
 			rectPopupGroup.y, btnHomeSize, btnHomeSize);
@@ -563,7 +563,7 @@ public class GilliPlayer : MonoBehaviour
 				
 				if(isGotoNextLevelScreen)
 				{
-					GUI.Label(new Rect(0f,0f,(float)guiHelper.ScreenWidth,(float)guiHelper.ScreenHeight),string.Empty,uiBlockerStyle);
+					GUI.Label(new Rect(0f,0f,guiHelper.ScreenWidth,guiHelper.ScreenHeight),string.Empty,uiBlockerStyle);
 					GUI.BeginGroup(rectPopupGroup);
 					
 					GUI.Box(rectPopupBox,string.Empty,ui3xBoxStyle);
@@ -587,7 +587,7 @@ public class GilliPlayer : MonoBehaviour
 				}
 				else if(isShowGotoMenu)
 				{
-					GUI.Label(new Rect(0f,0f,(float)guiHelper.ScreenWidth,(float)guiHelper.ScreenHeight),string.Empty,uiBlockerStyle);
+					GUI.Label(new Rect(0f,0f,guiHelper.ScreenWidth,guiHelper.ScreenHeight),string.Empty,uiBlockerStyle);
 					GUI.BeginGroup(rectPopupGroup);
 					
 					GUI.Box(rectPopupBox,string.Empty,ui3xBoxStyle);
@@ -611,7 +611,7 @@ public class GilliPlayer : MonoBehaviour
 				}
 				else if(isPaused)
 				{
-					GUI.Label(new Rect(0f,0f,(float)guiHelper.ScreenWidth,(float)guiHelper.ScreenHeight),string.Empty,uiBlockerStyle);
+					GUI.Label(new Rect(0f,0f,guiHelper.ScreenWidth,guiHelper.ScreenHeight),string.Empty,uiBlockerStyle);
 					GUI.BeginGroup(rectPopupGroup);
 					
 					GUI.Box(rectPopupBox,string.Empty,ui3xBoxStyle);
@@ -644,7 +644,7 @@ public class GilliPlayer : MonoBehaviour
 				}
 				else
 				{
-					GUI.Label(new Rect(0f,0f,(float)guiHelper.ScreenWidth,(float)guiHelper.ScreenHeight),string.Empty,uiBlockerStyle);
+					GUI.Label(new Rect(0f,0f,guiHelper.ScreenWidth,guiHelper.ScreenHeight),string.Empty,uiBlockerStyle);
 					
 					gameOrg.isPanAndZoom = false;
 					

@@ -297,7 +297,7 @@ public class Main : MonoBehaviour
 		achievementScroll = new Vector2(0, 0);
 
         // The screen is kept awake while the menu is open.
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         
         // The clip's authored volume is captured before Start applies the saved setting, so the
         // music slider always scales from that base. For example, a base of 0.8 with the slider at
