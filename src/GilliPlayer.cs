@@ -1286,13 +1286,13 @@ public class GilliPlayer : MonoBehaviour
 			
 			_catchTime = Time.time;
 			
-			SetOutState(3);
+			SetOutState((int)GilliHitState.Catch);
 		}
 	}
 	
 	/// <summary>
 	/// The int is cast straight to GilliHitState, so callers must pass a valid enum value. CatchNow
-	/// passes 3 for the catch state, which UpdateStatus counts as a lost life.
+	/// passes Catch, which UpdateStatus counts as a lost life.
 	/// </summary>
 	public void SetOutState(int state)
 	{

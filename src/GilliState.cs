@@ -14,7 +14,7 @@ public enum GilliState
 }
 
 /// <summary>
-/// What became of the swing. SetOutState casts 3 (Catch) and 4 (GilliMissing) to this type.
+/// What became of the swing. SetOutState takes Catch and GilliMissing as ints and casts them back.
 /// </summary>
 public enum GilliHitState
 {

@@ -17,7 +17,7 @@ public class Strike : MonoBehaviour {
 			rigidbody.angularVelocity=Vector3.zero;
 		} else {
 			if(Tag == "OutOnTouch") {
-				playerControl.SetOutState(4);
+				playerControl.SetOutState((int)GilliHitState.GilliMissing);
 			}
 			playerControl.isStopGillyFlySound = true;
 		}
@@ -27,16 +27,16 @@ public class Strike : MonoBehaviour {
 		if(c.collider != null) {
 			string Tag = c.collider.tag;
 			if(Tag == "OutOnTouch") {
-				playerControl.SetOutState(4);
+				playerControl.SetOutState((int)GilliHitState.GilliMissing);
 			} else if(Tag == "Boundary") {
 				// The hit angle is wrapped into 0–360 degrees, so -150 becomes 210. Inside 200–242
-				// a boundary touch is allowed, and outside it calls SetOutState(4).
+				// a boundary touch is allowed, and outside it is out.
 				float angle = playerControl.getHitAngle() * Mathf.Rad2Deg;
 				if(angle < 0)  {
 					angle += 360;
 				}
 				if(angle > 242 || angle < 200) {
-					playerControl.SetOutState(4);
+					playerControl.SetOutState((int)GilliHitState.GilliMissing);
 				}
 			}
 		}
