@@ -584,9 +584,9 @@ public class Main : MonoBehaviour
 							lbList = LeaderBoardConnector.FriendsLeaderBoardResult;
 						}
 
-						int numCols = lbList.Count;
+						int numRows = lbList.Count;
 						float subPadding = rectLeaderBoardItem.height + itemSpacing;
-						float innerScrollHeight = subPadding * numCols;
+						float innerScrollHeight = subPadding * numRows;
 						// The inner height is at least the viewport height, so a short or empty
 						// list still fills the scroll area.
 						Rect innerRect = new Rect(rectLeaderBoardScroll.x, rectLeaderBoardScroll.y, rectLeaderBoardItem.width, Mathf.Max(rectLeaderBoardScroll.height, innerScrollHeight));
@@ -602,7 +602,7 @@ public class Main : MonoBehaviour
 						// scroll rect, leaving room for that bar.
 						scoreScroll = GUI.BeginScrollView(rectLeaderBoardScroll, scoreScroll, innerRect, false, true);
 						GUI.BeginGroup(innerRect);
-						for (int i = 0; i < numCols; ++i)
+						for (int i = 0; i < numRows; ++i)
 						{
 							IList<object> leader = lbList[i];
 							float y = subPadding * i;
