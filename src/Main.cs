@@ -6,7 +6,6 @@ using UnityEngine;
 using Assets.Scripts;
 
 using Hashtable = System.Collections.Hashtable;
-using HashTable = System.Collections.Hashtable;
 using Random = System.Random;
 
 
@@ -415,8 +414,6 @@ public class Main : MonoBehaviour
 				
 				else if (menuView == MenuView.Levels)
 				{
-					int currentDifficulty = Settings.getDifficulty();
-					
 					GUI.BeginGroup(rectLevelGroup);
 
 					GUI.Box(rectLevelBox, "", ui3xBoxStyle);
@@ -517,8 +514,6 @@ public class Main : MonoBehaviour
 				
 				else if (menuView == MenuView.DifficultyLevel)
 				{
-					int currentDifficulty = Settings.getDifficulty();
-					
 					GUI.BeginGroup(rectMainMenuGroup);
 					GUI.Box(rectMainMenuBox, "", ui3xBoxStyle);
 					
