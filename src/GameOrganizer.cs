@@ -229,7 +229,7 @@ public class GameOrganizer : MonoBehaviour {
 	private bool isBetweenTwoElongCircles(int x, int z, float innerRadius, float outerRadius, float xElongation)
 	{
 		bool returnVal = false;
-		float specialVal = 0;
+		float ringDistance = 0;
 		
 
 		// If the ground is wider than its smaller half extent, the ring becomes two half circles
@@ -238,36 +238,36 @@ public class GameOrganizer : MonoBehaviour {
 		if(xElongation > innerRadius)
 		{
 			float diff = (xElongation - innerRadius)/2;
-			bool isSpecial = false;
+			bool isInMiddleBand = false;
 			// Inside the middle band, a cell passes when its Z distance from the centre row lies
 			// between the inner and the outer radius.
 			float Zdiff = Mathf.Abs(midZ-1-z);
 			if(midX - x > diff)
-			specialVal = Mathf.Sqrt(
+			ringDistance = Mathf.Sqrt(
 			Mathf.Pow(midX - diff - 1 - x, 2) +
 			Mathf.Pow(midZ - z - 1, 2)
 			);
 			else if(x-midX > diff)
 			{
-				specialVal = Mathf.Sqrt(
+				ringDistance = Mathf.Sqrt(
 					Mathf.Pow(midX + diff - 1 - x, 2) +
 					Mathf.Pow(midZ - z - 1, 2)
 					);	
 			}
 			else if(Zdiff < outerRadius && Zdiff>=innerRadius)
 			{
-				isSpecial = true;
+				isInMiddleBand = true;
 			}
 
-			returnVal = (specialVal >= innerRadius && specialVal <= outerRadius) || isSpecial;
+			returnVal = (ringDistance >= innerRadius && ringDistance <= outerRadius) || isInMiddleBand;
 
 		}else{
 		// Otherwise it is a plain ring around the centre, which is offset by one cell.
-		specialVal = Mathf.Sqrt(
+		ringDistance = Mathf.Sqrt(
 			Mathf.Pow(midX - x - 1, 2) +
 			Mathf.Pow(midZ - z - 1, 2)
 		);
-		returnVal = (specialVal >= innerRadius && specialVal <= outerRadius);
+		returnVal = (ringDistance >= innerRadius && ringDistance <= outerRadius);
 		}
 
 		return returnVal;
@@ -287,40 +287,40 @@ public class GameOrganizer : MonoBehaviour {
 
 	private void PlaceAssets()
 	{
-		foreach(GridAsset characters in groundAssets)
+		foreach(GridAsset asset in groundAssets)
 		{
 			try{
 				
 				// An object that already has this id is left alone, so a repeated LoadLevel only
 				// adds new assets.
-				GameObject current = GameObject.Find(characters.assetId);
+				GameObject current = GameObject.Find(asset.assetId);
 				if(current == null)
 				{
-					GameObject g = (GameObject)Instantiate(Resources.Load("Prefabs/"+characters.assetName));
+					GameObject g = (GameObject)Instantiate(Resources.Load("Prefabs/"+asset.assetName));
 					
-					g.name = characters.assetId;
+					g.name = asset.assetId;
 					g.transform.parent = this.transform;
 					
-					g.transform.localScale = g.transform.localScale * characters.size;
+					g.transform.localScale = g.transform.localScale * asset.size;
 					
-					Vector3 position = GridPosition(characters.posX, characters.posZ);
+					Vector3 position = GridPosition(asset.posX, asset.posZ);
 					
-					g.transform.localScale = new Vector3(g.transform.localScale.x, g.transform.localScale.y*characters.height, g.transform.localScale.z);
+					g.transform.localScale = new Vector3(g.transform.localScale.x, g.transform.localScale.y*asset.height, g.transform.localScale.z);
 					// Objects are raised by a fifth of half their Y scale plus 0.5, using the
 					// scale after size and height are applied.
 					float additionalY = (Mathf.Abs(g.transform.localScale.y) / 2.5f)+0.5f;
 					g.transform.localPosition = new Vector3(position.x, additionalY, position.z);
-					g.transform.localRotation = characters.angle;
+					g.transform.localRotation = asset.angle;
 
-					if(characters.renderQueue != 0)
+					if(asset.renderQueue != 0)
 					{
 						// Sort order is set only on the first SpriteRenderer child; the layer is
 						// set only when it is not zero.
 						try{
-							g.GetComponentInChildren<SpriteRenderer>().sortingOrder = characters.renderQueue;
-							if(characters.sortingLayer != 0)
+							g.GetComponentInChildren<SpriteRenderer>().sortingOrder = asset.renderQueue;
+							if(asset.sortingLayer != 0)
 							{
-								g.GetComponentInChildren<SpriteRenderer>().sortingLayerID = characters.sortingLayer;
+								g.GetComponentInChildren<SpriteRenderer>().sortingLayerID = asset.sortingLayer;
 							}
 						}catch{}
 					}
