@@ -21,7 +21,6 @@ public static class LeaderBoardConnector {
 	private static GUIHelper guiHelper;
 	private static GUIStyle uiBoxStyle, uiBlockerStyle, uiButtonStyle, uiPlainLabelStyle;
 	private static Texture ButtonYes, ButtonNo;
-	private static Rect rectPopupGroup, rectPopupBox, rectPopupContent, rectPopupButton_1_1, rectPopupButton_1_2;
 
 	public static void Init() {
 		queueLoadLeaderBoards();
@@ -35,16 +34,7 @@ public static class LeaderBoardConnector {
 		ButtonYes = buttonYes;
 		ButtonNo = buttonNo;
 
-		// The dialog has the layout of the menu's own yes/no popup.
 		guiHelper = new GUIHelper();
-		rectPopupGroup = guiHelper.createCenteredRect(guiHelper.value(675), guiHelper.value(450));
-		float thinPadding = guiHelper.value(60);
-		float p = 0.1f * rectPopupGroup.height;
-		float yesNoSize = guiHelper.value(100);
-		rectPopupBox = new Rect(0, thinPadding, rectPopupGroup.width, rectPopupGroup.height - thinPadding);
-		rectPopupContent = new Rect(rectPopupBox.width * 0.1f, p * 2.2f, rectPopupBox.width * 0.8f, rectPopupGroup.height * 0.34f);
-		rectPopupButton_1_1 = new Rect(rectPopupBox.width / 2 - yesNoSize - p / 2, rectPopupContent.yMax + p, yesNoSize, yesNoSize);
-		rectPopupButton_1_2 = new Rect(rectPopupBox.width / 2 + p / 2, rectPopupButton_1_1.y, yesNoSize, yesNoSize);
 	}
 
 	public static void ProcessTaskInQueue() {
@@ -61,18 +51,18 @@ public static class LeaderBoardConnector {
 			return false;
 		}
 		GUI.Label(new Rect(0, 0, guiHelper.ScreenWidth, guiHelper.ScreenHeight), "", uiBlockerStyle);
-		GUI.BeginGroup(rectPopupGroup);
-		GUI.Box(rectPopupBox, "", uiBoxStyle);
-		GUIHelper.drawCustomLabel(rectPopupContent, new GUIContent("Login with Facebook\r\nto join the leaderboard?"), uiButtonStyle);
+		GUI.BeginGroup(Main.rectPopupGroup);
+		GUI.Box(Main.rectPopupBox, "", uiBoxStyle);
+		GUIHelper.drawCustomLabel(Main.rectPopupContent, new GUIContent("Login with Facebook\r\nto join the leaderboard?"), uiButtonStyle);
 
-		GUI.DrawTexture(rectPopupButton_1_1, ButtonYes, ScaleMode.ScaleToFit);
-		if(GUI.Button(rectPopupButton_1_1, "", uiPlainLabelStyle)) {
+		GUI.DrawTexture(Main.rectPopupButton_1_1, ButtonYes, ScaleMode.ScaleToFit);
+		if(GUI.Button(Main.rectPopupButton_1_1, "", uiPlainLabelStyle)) {
 			isShowFBLogin = false;
 			FB.Login(onLogin);
 		}
 
-		GUI.DrawTexture(rectPopupButton_1_2, ButtonNo, ScaleMode.ScaleToFit);
-		if(GUI.Button(rectPopupButton_1_2, "", uiPlainLabelStyle)) {
+		GUI.DrawTexture(Main.rectPopupButton_1_2, ButtonNo, ScaleMode.ScaleToFit);
+		if(GUI.Button(Main.rectPopupButton_1_2, "", uiPlainLabelStyle)) {
 			isShowFBLogin = false;
 		}
 		GUI.EndGroup();

@@ -85,9 +85,9 @@ public class Main : MonoBehaviour
 
 	/// <summary>
 	/// The popup rects are static, so they are shared by every instance and set by whichever
-	/// instance ran Awake last.
+	/// instance ran Awake last. LeaderBoardConnector draws its login dialog in them too.
 	/// </summary>
-	static Rect 
+	public static Rect 
 		rectPopupGroup, rectPopupBox, rectPopupContent, rectPopupClose, rectPopupHeading, rectPopupButton_1_1, rectPopupButton_1_2;
 
 	bool 
